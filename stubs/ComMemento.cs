@@ -15,12 +15,8 @@ namespace Rendario.Imaging.gen
         MEMENTO_UNIT_none,
         MEMENTO_UNIT_unitless,
         MEMENTO_UNIT_volt,
-        MEMENTO_UNIT_ampere,
         MEMENTO_UNIT_meter,
-        MEMENTO_UNIT_radian,
-        MEMENTO_UNIT_second,
-        MEMENTO_UNIT_pascal,
-        MEMENTO_UNIT_kelvin
+        MEMENTO_UNIT_radian
     }
 
     /// <summary>
