@@ -20,9 +20,10 @@ namespace Rendario.Imaging
     internal class MementoHelper
     {
         /// <summary>
-        /// Handle to an instance of the scanning detector metadata object.
+        /// Handle to the scanning detector metadata object of the conversion running on this thread.
         /// </summary>
-        private static readonly ScanningDetectorQuantified scanningDetector = new ScanningDetectorQuantified();
+        [ThreadStatic]
+        private static ScanningDetectorQuantified scanningDetector;
 
         /// <summary>
         /// Create memento with corresponding metadata from COM memento.
@@ -64,6 +65,7 @@ namespace Rendario.Imaging
             List<string> ignoredBeams = GetIgnoredBeams(beamType);
 
             var metadata = new MetadataQuantified();
+            scanningDetector = new ScanningDetectorQuantified();
             // The core, instrument, acquisition and binary result records are created before any
             // item is read. The per-item mapping writes into their properties, and a missing
             // record would make each such assignment throw and be silently skipped.

@@ -5,8 +5,7 @@ namespace Rendario.Imaging.Tests
     using static TestMemento;
 
     /// <summary>
-    /// MementoHelper keeps one scanning detector for every conversion, so every test that reads
-    /// detector values sits in this class.
+    /// The scanning detector that each conversion fills from the View and Detectors items.
     /// </summary>
     public class DetectorTests
     {
@@ -22,6 +21,22 @@ namespace Rendario.Imaging.Tests
             Assert.Equal("ETD", detector.DetectorName);
             Assert.Equal(0.5, detector.Gain.Value);
             Assert.Equal(1.2, detector.Offset.Value);
+        }
+
+        [Fact]
+        public void EachConversionFillsADetectorOfItsOwn()
+        {
+            Memento memento;
+            var first = (ScanningDetectorQuantified)Assert.Single(Convert(
+                out memento,
+                "View", Section("ActiveBeam", "Electron", "Detector", "ETD")).Detectors);
+            var second = (ScanningDetectorQuantified)Assert.Single(Convert(
+                out memento,
+                "View", Section("ActiveBeam", "Electron", "DetectorMode", "SE")).Detectors);
+
+            Assert.Equal("ETD", first.DetectorName);
+            Assert.Null(first.Signal);
+            Assert.Null(second.DetectorName);
         }
     }
 }
