@@ -41,7 +41,7 @@ namespace Rendario.Imaging
         {
             // Determine the active beam:
             Com.IMementoItem activeBeam = comCollection.Find("View.ActiveBeam");
-            // The value is matched exactly and case-sensitively against the three names below. Any
+            // The value is matched exactly and case-sensitively against the five names below. Any
             // other text, including a value with different casing or spaces, leaves the beam type
             // Unknown, and then every beam section is dropped.
             string strBeamType = activeBeam.Value.ToString();
@@ -56,6 +56,12 @@ namespace Rendario.Imaging
                     break;
                 case "Infrared":
                     beamType = BeamType.Infrared;
+                    break;
+                case "PlasmaFIB":
+                    beamType = BeamType.PlasmaFIB;
+                    break;
+                case "ElectronLaser":
+                    beamType = BeamType.ElectronLaser;
                     break;
             }
 

@@ -76,6 +76,8 @@ namespace Rendario.Imaging.Tests
 
         [Theory]
         [InlineData("Ion", BeamType.Ion, new[] { "View", "IBeam", "Chamber" })]
+        [InlineData("PlasmaFIB", BeamType.PlasmaFIB, new[] { "View", "OBeam", "Chamber" })]
+        [InlineData("ElectronLaser", BeamType.ElectronLaser, new[] { "View", "PBeam", "Chamber" })]
         [InlineData("electron", BeamType.Unknown, new[] { "View", "Chamber" })]
         public void OnlyTheActiveBeamSectionIsKept(string activeBeam, BeamType beamType, string[] kept)
         {
