@@ -1,5 +1,3 @@
-/*** Begin file Memento.cs ***/
-
 using System;
 using Rendario.Imaging;
 
@@ -67,4 +65,3 @@ namespace Rendario.Imaging
     }
   }
 }
-/*** End file Memento.cs ***/
