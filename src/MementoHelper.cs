@@ -627,8 +627,8 @@ namespace Rendario.Imaging
                         break;
                     case "view.detector":
                     case "detectors.name":
-                        ((DetectorQuantified)scanningDetector).DetectorName = (string)mItem.Value;
-                        ((DetectorQuantified)scanningDetector).DetectorType = (string)mItem.Value;
+                        scanningDetector.DetectorName = (string)mItem.Value;
+                        scanningDetector.DetectorType = (string)mItem.Value;
                         break;
                     case "view.detectormode":
                     case "detectors.mode":
