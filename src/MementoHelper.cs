@@ -724,8 +724,6 @@ namespace Rendario.Imaging
             // dots. For example, HighVoltage under EBeam gives "EBeam.HighVoltage".
             Com.IMementoItem currentItem = mItem.Parent;
             string completePath = mItem.Name;
-            // Only the item's own name is kept here for the Detectors collapse below.
-            string strippedInfoSign = mItem.Name;
             while (currentItem != null)
             {
                 completePath = currentItem.Name + "." + completePath;
@@ -735,7 +733,7 @@ namespace Rendario.Imaging
             // handle exception in detectors case:
             if (completePath.StartsWith("Detectors", StringComparison.Ordinal))
             {
-                completePath = "Detectors." + strippedInfoSign;
+                completePath = "Detectors." + mItem.Name;
             }
 
             return completePath;
@@ -775,8 +773,7 @@ namespace Rendario.Imaging
             // The COM memento is built from the filled collection in one call, after all items
             // have been added.
             var factory = new Com.MementoFactoryClass();
-            Com.IMemento ret = factory.CreateMemento(items);
-            return ret;
+            return factory.CreateMemento(items);
         }
 
         /// <summary>
