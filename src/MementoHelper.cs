@@ -742,31 +742,31 @@ namespace Rendario.Imaging
         /// <summary>
         /// The retrieve com memento.
         /// </summary>
-        /// <param name="m">
+        /// <param name="memento">
         /// The memento.
         /// </param>
         /// <returns>
         /// The COM memento object.
         /// </returns>
-        public static Com.IMemento GetComMemento(Memento m)
+        public static Com.IMemento GetComMemento(Memento memento)
         {
             // This is the reverse direction. Every item is written, including sections for all
             // beams, because nothing is filtered here.
             var items = new Com.MementoItemCollectionClass();
-            foreach (MementoItem nm in m.Items.Values)
+            foreach (MementoItem mementoItem in memento.Items.Values)
             {
                 // Unit None marks a section, and its Value is expected to be a section. Any other
                 // value type makes the cast throw, which is not caught here.
-                if (nm.Unit == MementoItemUnit.None)
+                if (mementoItem.Unit == MementoItemUnit.None)
                 {
                     var subColl = new Com.MementoItemCollectionClass();
-                    items.AddSection(nm.Name, CreateMementoCollectionForCom(subColl, (MementoItemSection)nm.Value));
+                    items.AddSection(mementoItem.Name, CreateMementoCollectionForCom(subColl, (MementoItemSection)mementoItem.Value));
                 }
                 else
                 {
                     // The in-process unit is converted implicitly back to the COM unit enum.
-                    Com.enMementoItemUnit unit = nm.Unit;
-                    items.AddItem(nm.Name, unit, nm.Value);
+                    Com.enMementoItemUnit unit = mementoItem.Unit;
+                    items.AddItem(mementoItem.Name, unit, mementoItem.Value);
                 }
             }
 
